@@ -110,7 +110,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
 
 		private void onFilterQueryListChangedEvent(EventType eventType, FilterQuery filterQuery)
 		{
-			if (eventType == EventType.ADDED)
+			if (eventType == EventType.FilterQueryAdded)
 			{
 				XtraTabPage page = m_MainPaneTabControl.TabPages.Add();
 				// m_Pages maps each view to its tab so a REMOVED event can find the page; adding
@@ -127,7 +127,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
 				// count for the new view.
 				m_MainPaneTabControl.SelectedTabPage = page;
 			}
-			else if (eventType == EventType.REMOVED)
+			else if (eventType == EventType.FilterQueryRemoved)
 			{
 				// A view that was never added throws KeyNotFoundException here.
 				XtraTabPage page = m_Pages[filterQuery];
@@ -153,7 +153,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
 
 		private void onDataRetrievalComplete(object sender, DataRetrievalEventArgs args)
 		{
-			TALLALOR_DATA_RETRIEVAL status = args.Status;
+			AGT_DATA_RETRIEVAL status = args.Status;
 			string description = args.Description;
 
 			string text = "";
@@ -162,10 +162,10 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
 			// prefix, if any.
 			switch (status)
 			{
-				case TALLALOR_DATA_RETRIEVAL.TALLALOR_DR_COMPLETE:
+				case AGT_DATA_RETRIEVAL.AGT_DATA_RETRIEVAL_DONE:
 					text = "Data retrieval complete";
 					break;
-				case TALLALOR_DATA_RETRIEVAL.TALLALOR_DR_ERROR:
+				case AGT_DATA_RETRIEVAL.AGT_DATA_RETRIEVAL_ERROR:
 					text = "Data retrieval error";
 					// The detail follows a colon only when there is one, so the message never ends
 					// in a bare colon.
@@ -174,7 +174,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
 						text += ": " + description;
 					}
 					break;
-				case TALLALOR_DATA_RETRIEVAL.TALLALOR_DR_TERMINATED:
+				case AGT_DATA_RETRIEVAL.AGT_DATA_RETRIEVAL_TERMINATED:
 					text = "Data retrieval cancelled";
 					if (description.Length > 0)
 					{

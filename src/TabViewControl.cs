@@ -463,7 +463,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
                 statistics = "";
 
                 int unfilteredRowCount = m_FilterQuery.UnfilteredRowCount;
-                int rowCount = m_FilterQuery.GridDataSource.Count;
+                int rowCount = ((System.Collections.ICollection)m_FilterQuery.GridDataSource).Count;
 
                 // The selection part is shown only when the filtered view has rows.
                 if (rowCount > 0) 
