@@ -4,11 +4,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
-
-[assembly: AssemblyVersion("1.0.0.0")]
 
 namespace Agilent.N2X.Common.UI
 {
