@@ -15,7 +15,7 @@ export MONO_IOMAP=all
 export MONO_HELP_VIEWER="$PWD/stubs/Host/help-viewer"
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 out=$(mktemp)
-(cd tests/bin/Debug/net48 && mono "$runner" Tests.dll -noappdomain "$@") 2>&1 | tee "$out"
+(cd tests/bin/Debug/net48 && timeout 1500 mono "$runner" Tests.dll -noappdomain "$@") 2>&1 | tee "$out"
 [ -n "$xvfb_pid" ] && kill "$xvfb_pid"
 line=$(grep -E "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+" "$out" | tail -n 1)
 rm -f "$out"

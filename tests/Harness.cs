@@ -30,11 +30,14 @@ namespace Tests
         public readonly string Folder;
         public readonly List<string> Messages = new List<string>();
 
-        public Harness(string results = null, bool simulated = false)
+        /// <summary>Results: the file Retrieve Data reads, else one of rows rows (WriteResults), else the sample.</summary>
+        public Harness(string results = null, bool simulated = false, int rows = 0)
         {
             Folder = Path.Combine(Path.GetTempPath(), "ma-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Folder);
             XtraMessageBox.ShowHook = (text, caption, buttons, icon) => { Messages.Add(text); return DialogResult.OK; };
+            if (rows > 0)
+                results = WriteResults(rows);
             Hsw = new AgtHsw(results ?? SampleResults, Folder, Folder);
             Model = new MeasurementAnalysisModel();
             Model.UseSimulatedData = simulated;
@@ -154,11 +157,16 @@ namespace Tests
         /// <summary>Runs the action on the first open form of type T once it shows (e.g. inside a modal loop).</summary>
         public static void Answer<T>(Action<T> action) where T : Form
         {
+            Answer<T>(f => true, action);
+        }
+
+        public static void Answer<T>(Func<T, bool> match, Action<T> action) where T : Form
+        {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
             timer.Interval = 50;
             timer.Tick += delegate
             {
-                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && match(f));
                 if (form != null)
                 {
                     timer.Stop();
@@ -167,6 +175,17 @@ namespace Tests
                 }
             };
             timer.Start();
+        }
+
+        /// <summary>Answers the next file dialog (Mono draws it as a Form) with this file name.</summary>
+        public static void AnswerFile(string file)
+        {
+            Func<Button, bool> isOk = b => b.Text.Replace("&", "") == "Open" || b.Text.Replace("&", "") == "Save";
+            Answer<Form>(f => Find<Button>(f).Any(isOk), f =>
+            {
+                Find<ComboBox>(f).First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+                Find<Button>(f).First(isOk).PerformClick();
+            });
         }
 
         public static Button Button(Control parent, string text)
