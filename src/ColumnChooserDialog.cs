@@ -235,14 +235,16 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
             else
             {
                 // Child node
-                if (areAllChildrenChecked() == true)
+                if (areAllChildrenChecked() == true && m_parentNode.Checked == false)
                 {
                     // Raise the flag before changing the parent, so its AfterCheck does not
-                    // rewrite the children. A mixed state leaves the parent as it was.
+                    // rewrite the children. A mixed state leaves the parent as it was. The parent is
+                    // set only when its state differs: Mono raises no AfterCheck for an unchanged
+                    // value, which would leave the flag raised.
                     m_suppressChangingChildrenCheckboxes = true;
                     m_parentNode.Checked = true;
                 }
-                else if (true == areAllChildrenUnChecked())
+                else if (true == areAllChildrenUnChecked() && m_parentNode.Checked == true)
                 {
                     m_suppressChangingChildrenCheckboxes = true;
                     m_parentNode.Checked = false;

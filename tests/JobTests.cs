@@ -117,7 +117,7 @@ namespace Tests
                 h.RetrieveAndWait();
                 string file = Path.Combine(h.Folder, "saved.set");
                 bool waitShown = false;
-                Harness.Answer<PleaseWaitDialog>(d => waitShown = true);
+                h.Pane.EnabledChanged += delegate { waitShown |= !h.Pane.Enabled && Application.OpenForms.OfType<PleaseWaitDialog>().Any(f => f.Visible); };
                 Harness.AnswerFile(file);
                 h.Click("Save Session Data Set");
                 Assert.True(Harness.WaitFor(() => File.Exists(file) && h.Pane.Enabled && waitShown));

@@ -10,7 +10,12 @@ using DevExpress.XtraEditors.Repository;
 
 namespace DevExpress.XtraEditors
 {
-    public class XtraForm : Form { }
+    public class XtraForm : Form
+    {
+        /// <summary>Mono's auto-sizing shrinks a form below its designed client size and moves its
+        /// anchored buttons under other controls, so the designed size is kept.</summary>
+        public override bool AutoSize { get { return false; } set { } }
+    }
 
     public class XtraUserControl : UserControl
     {

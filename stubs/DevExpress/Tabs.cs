@@ -34,7 +34,13 @@ namespace DevExpress.XtraTab
 
         public void Remove(XtraTabPage page)
         {
-            ((TabControl)m_owner).TabPages.Remove(page);
+            TabControl tabs = m_owner;
+            int index = tabs.TabPages.IndexOf(page);
+            // Mono can keep the index of a removed selected page and then fails to paint the tabs:
+            // a remaining neighbour is selected first.
+            if (index == tabs.SelectedIndex && tabs.TabPages.Count > 1)
+                tabs.SelectedIndex = index > 0 ? index - 1 : 1;
+            tabs.TabPages.Remove(page);
             // Mono selects the next page on removal without showing it.
             if (m_owner.SelectedTab != null)
                 ((Control)m_owner.SelectedTab).Visible = true;
