@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Agilent.N2X.ManagedInterop;
@@ -175,6 +176,30 @@ namespace Tests
                 }
             };
             timer.Start();
+        }
+
+        /// <summary>Presses and releases a mouse button at x pixels into the cell (row -1: the column header) of the grid.</summary>
+        public void ClickCell(MouseButtons button, int column, int row, int x = 5)
+        {
+            DataGridView grid = Grid;
+            System.Drawing.Rectangle cell = grid.GetCellDisplayRectangle(column, row, false);
+            MouseEventArgs e = new MouseEventArgs(button, 1, cell.Left + Math.Min(x, cell.Width - 2), cell.Top + cell.Height / 2, 0);
+            foreach (string method in new[] { "OnMouseDown", "OnMouseClick", "OnMouseUp" })
+                Raise(grid, method, e);
+            Pump();
+        }
+
+        /// <summary>Calls a control's protected On... handler, as its window would on user input.</summary>
+        public static void Raise(Control control, string method, EventArgs e)
+        {
+            typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null).Invoke(control, new object[] { e });
+        }
+
+        /// <summary>The menu or drop-down now open (Mono keeps every tool strip in this list).</summary>
+        public static ToolStripDropDown OpenMenu()
+        {
+            List<WeakReference> strips = (List<WeakReference>)typeof(ToolStripManager).GetField("toolstrips", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            return strips.Select(w => w.Target).OfType<ToolStripDropDown>().Last(d => d.Visible);
         }
 
         /// <summary>Answers the next file dialog (Mono draws it as a Form) with this file name.</summary>

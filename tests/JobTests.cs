@@ -320,11 +320,20 @@ namespace Tests
                     h.Click("New View");
                     Harness.Answer<DataRetrievalPropertiesDialog>(d => { Harness.Button(d, "Help").PerformClick(); d.Close(); });
                     h.Click("Retrieve Data Properties");
-                    Assert.True(Harness.WaitFor(() => File.Exists(log) && File.ReadAllLines(log).Length == 2));
+                    Harness.Answer<Form>(f => Harness.Find<Button>(f).Any(b => b.Text.Replace("&", "") == "Save"), f =>
+                    {
+                        Harness.Button(f, "Help").PerformClick();
+                        Harness.Button(f, "Cancel").PerformClick();
+                    });
+                    h.Click("Save Session Data Set");
+                    h.RetrieveAndWait();
+                    h.NewView();
+                    Harness.Answer<XtraForm>(f => f.Text == "Edit Filter", f => { Harness.Button(f, "Help").PerformClick(); f.Close(); });
+                    h.Click("Filter");
+                    Assert.True(Harness.WaitFor(() => File.Exists(log) && File.ReadAllLines(log).Length == 4));
                     string[] lines = File.ReadAllLines(log);
                     Assert.Contains("RT900Master.chm", lines[0]);
-                    Assert.EndsWith("22101.htm", lines[0]);
-                    Assert.EndsWith("22102.htm", lines[1]);
+                    Assert.Equal(new[] { "22101.htm", "22102.htm", "22104.htm", "22103.htm" }, lines.Select(l => l.Substring(l.Length - 9)));
                 }
                 finally
                 {
