@@ -150,19 +150,29 @@ namespace Tests
         }
 
         [Fact]
-        public void ClearSort_ReturnsToEngineOrder()
+        public void ClearSort_ReturnsToEngineOrder_AsDoesRetrievalThatClearsFilterAndSort()
         {
-            using (Harness h = new Harness(rows: 12))
+            using (Harness h = new Harness())
             {
                 h.RetrieveAndWait();
                 h.NewView();
-                string[] engineOrder = h.Column("Stream");
-                h.Hsw.SetSortOrder(h.View.FilterQuery.Handle, Agilent.N2X.Utility.MarshallingHelper.Marshal(
-                    new Agilent.N2X.MeasurementAnalysis.SortOrder(new[] { new Agilent.N2X.MeasurementAnalysis.SortItem("Stream", AGT_SORT_DIRECTION.AGT_DESCENDING) })));
-                Assert.True(Harness.WaitFor(() => h.Column("Stream").SequenceEqual(engineOrder.Reverse())));
+                string[][] engineOrder = h.Rows();
+                h.ClickCell(MouseButtons.Left, 4, -1);
+                Assert.True(Harness.WaitFor(() => !h.Rows().SequenceEqual(engineOrder, new RowComparer())));
                 h.Click("Clear Sort");
-                Assert.True(Harness.WaitFor(() => h.Column("Stream").SequenceEqual(engineOrder)));
+                Assert.True(Harness.WaitFor(() => h.Rows().SequenceEqual(engineOrder, new RowComparer())));
+                h.ClickCell(MouseButtons.Left, 4, -1);
+                h.Hsw.SetFilter(h.View.FilterQuery.Handle, "[Port] = 'A'");
+                Assert.True(Harness.WaitFor(() => h.Rows().Length == 8));
+                h.RetrieveAndWait();
+                Assert.True(Harness.WaitFor(() => h.Rows().SequenceEqual(engineOrder, new RowComparer())));
             }
+        }
+
+        class RowComparer : System.Collections.Generic.IEqualityComparer<string[]>
+        {
+            public bool Equals(string[] a, string[] b) { return a.SequenceEqual(b); }
+            public int GetHashCode(string[] row) { return 0; }
         }
 
         [Fact]

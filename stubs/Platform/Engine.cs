@@ -119,6 +119,10 @@ namespace Agilent.N2X.MeasurementAnalysis.Hsw
                     "[" + item.Column + "] " + (item.Direction == AGT_SORT_DIRECTION.AGT_ASCENDING ? "ASC" : "DESC")).ToArray());
                 DataRow[] rows = table.Select(filter, sortText);
                 Dictionary<DataRow, int> rowKeys = m_Sets[view.Set].Keys;
+                // With no sort, Mono can return the rows in the order of an index built for an earlier
+                // sort: the engine's order is the table's.
+                if (sort.Items.Length == 0)
+                    Array.Sort(rows, delegate(DataRow a, DataRow b) { return rowKeys[a].CompareTo(rowKeys[b]); });
                 keys = new int[rows.Length];
                 positions = Enumerable.Repeat(-1, table.Rows.Count).ToArray();
                 for (int i = 0; i < rows.Length; i++)
