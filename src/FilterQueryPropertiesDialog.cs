@@ -228,8 +228,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
             if (dlg.ShowDialog() == DialogResult.OK)
             {
                 string filename = dlg.FileName;
-                // EndsWith here is case-sensitive, so a name ending in ".SET" is ignored.
-                if (filename.EndsWith(".set"))
+                if (filename.EndsWith(".set", StringComparison.OrdinalIgnoreCase))
                 {
                     int handle = m_Model.Open(filename);
                     // A handle of -1 means the open failed. The combo box is then left unchanged.
@@ -244,6 +243,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
                     }
                 }
             }
+            dlg.Dispose();
         }
 
         private void m_HelpButton_Click(object sender, EventArgs e)

@@ -1,6 +1,7 @@
 using System;
 
 using DevExpress.Utils;
+using DevExpress.Data.Filtering;
 using DevExpress.XtraGrid.Menu;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
@@ -32,18 +33,14 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
 
         private void addFilterItems()
         {
-            // With a null cell value no items are added at all, so the menu keeps only what the
-            // base GridViewMenu supplies.
-            if (m_Value != null)
+            // With a null or database null cell value no items are added at all, so the menu
+            // keeps only what the base GridViewMenu supplies.
+            if (m_Value != null && !(m_Value is DBNull))
             {
-                string filterStr = m_Value.ToString();
-                if (m_Column.ColumnType == typeof(string))
-                {
-                    // Doubling embedded quotes keeps the value a single criteria string literal,
-                    // e.g. O'Neil becomes 'O''Neil'; other types are inserted unquoted from
-                    // ToString().
-                    filterStr = "'" + filterStr.Replace("'", "''") + "'";
-                }
+                // The criteria writes the value as its literal: a string quoted with embedded
+                // quotes doubled (O'Neil becomes 'O''Neil'), numbers and dates in its own
+                // culture-independent form.
+                string filterStr = new OperandValue(m_Value).ToString();
 
                 Items.Add(new DXMenuItem("Clear Filter", new System.EventHandler(OnClearFilterClick)));
 

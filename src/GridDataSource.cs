@@ -560,8 +560,8 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
         }
 
         /// <summary>
-        /// Block cache over the engine, keyed by block number. Every lookup except GetNumberOfRows
-        /// runs under m_Lock, because the background wait reads through it as well.
+        /// Block cache over the engine, keyed by block number. Every lookup runs under m_Lock,
+        /// because the background wait reads through it as well.
         /// </summary>
         private class GridDataCache
         {
@@ -633,11 +633,14 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
             /// </summary>
             internal int GetNumberOfRows()
             {
-                if (m_NumberOfRows == -1)
+                lock (m_Lock)
                 {
-                    m_NumberOfRows = m_MeasurementAnalysisModel.AgtFilterQuery.GetNumberOfRows(m_FilterQueryHandle);
+                    if (m_NumberOfRows == -1)
+                    {
+                        m_NumberOfRows = m_MeasurementAnalysisModel.AgtFilterQuery.GetNumberOfRows(m_FilterQueryHandle);
+                    }
+                    return m_NumberOfRows;
                 }
-                return m_NumberOfRows;
             }
 
             // Returns -1 if filtered out

@@ -208,6 +208,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
 
 				Cursor.Current = Cursors.Default;
 			}
+			filterQueryPropertiesDialog.Dispose();
 		}
 
 		private void onMainPaneBarButtonSave_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
@@ -228,11 +229,11 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
 				m_Filename = saveDialog.FileName;
 
 				// save the data in background thread so GUI still responsive
-				MethodInvoker saveData = new MethodInvoker(DoSaveAsync);
-				// BeginInvoke on the delegate queues DoSaveAsync to the thread pool and returns at
-				// once; no callback is passed, so failures are reported only through
-				// ShowErrorMessage inside DoSaveAsync.
-				saveData.BeginInvoke(null, null);
+				Action<string> saveData = new Action<string>(DoSaveAsync);
+				// BeginInvoke on the delegate queues DoSaveAsync to the thread pool with this save's
+				// name and returns at once; no callback is passed, so failures are reported only
+				// through ShowErrorMessage inside DoSaveAsync.
+				saveData.BeginInvoke(m_Filename, null, null);
 			}
 		}
 
@@ -243,11 +244,12 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
 			Help.ShowHelp(this, helpFile, "22104.htm");
 		}
 
-		private void DoSaveAsync()
+		private void DoSaveAsync(string filename)
 		{
-			// DoSaveAsync runs on a thread-pool thread, so m_Filename is the only hand-off from
-			// the click handler; a null name means no save is pending and nothing happens.
-			if (null == m_Filename)
+			// DoSaveAsync runs on a thread-pool thread and gets its name with the call, so a
+			// second save cannot change it; a null name means no save is pending and nothing
+			// happens.
+			if (null == filename)
 			{
 				return;
 			}
@@ -256,7 +258,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
 			{
 				m_Model.ShowPleaseWaitDialog(true);
 
-				m_Model.Save(m_Filename);
+				m_Model.Save(filename);
 			}
 			catch (Exception ex)
 			{
@@ -264,10 +266,6 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
 			}
 			finally
 			{
-				// The name is cleared whether the save succeeded or threw, so the next save always
-				// starts from a fresh dialog choice.
-				m_Filename = null;
-
 				m_Model.ShowPleaseWaitDialog(false);
 			}
 
@@ -297,6 +295,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
 			{
 				m_Model.DataRetrievalParameters.AutoRetriieveEnabled = dataRetrievalPropertiesDialog.AutoRetrieveEnabled;
 			}
+			dataRetrievalPropertiesDialog.Dispose();
 		}
 
 		private void m_MainPaneBarButtonProperties_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
@@ -346,6 +345,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
 
 				Cursor.Current = Cursors.Default;
 			}
+			filterQueryPropertiesDialog.Dispose();
 		}
 
 		private void m_MainPaneFilterQueryBarButtonClose_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)

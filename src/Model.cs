@@ -570,10 +570,10 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
                     notifyFilterQueryListChanged(Agilent.N2X.MeasurementAnalysis.API.EventType.FilterQueryAdded, filterQuery);
                 }
                 
-                // Runs only when the platform reports exactly three filter queries and this pass
-                // added at least one of them. The first tab is selected only then, so a later add
-                // or remove does not move the user off the tab they are on.
-                if (handles.Length == 3 && handlesToAdd.Count > 0)
+                // Runs only when every filter query the platform reports was added by this pass,
+                // as on the initial load. The first tab is selected only then, so a later add or
+                // remove does not move the user off the tab they are on.
+                if (handles.Length == handlesToAdd.Count && handlesToAdd.Count > 0)
                 {
                     m_MainPane.SelectFirstTab();
                 }

@@ -239,6 +239,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
             // collection.
             ColumnChooserDialog dlg = new ColumnChooserDialog(m_Page.Text, m_GridView.Columns);
             dlg.ShowDialog();
+            dlg.Dispose();
         }
 
         private void UpdateTabName()
@@ -400,7 +401,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
             // Comparing against the grid's current SortInfo, field by field and direction by
             // direction, avoids clearing the data source and refetching rows when the query's sort
             // matches what the grid already shows.
-            if (m_GridView.SortInfo.Count == gridSortOrder.Length)
+            if ((gridSortOrder != null) && (m_GridView.SortInfo.Count == gridSortOrder.Length))
             {
                 sortInfoStatus = true;
                 for (int n = 0; n < gridSortOrder.Length; n++)
@@ -592,8 +593,10 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
             if (TusImage != null)
 			{
                 DevExpress.XtraReports.UI.XRPictureBox agilentlogo = new DevExpress.XtraReports.UI.XRPictureBox();
-                // The picture box gets its own copy of the loaded bitmap.
+                // The picture box gets its own copy of the loaded bitmap, so the loaded one is
+                // disposed at once and its file is not kept locked.
                 agilentlogo.Image = new Bitmap(TusImage);
+                TusImage.Dispose();
 
                 agilentlogo.Location = new System.Drawing.Point(50, 225);
                 agilentlogo.Sizing = DevExpress.XtraPrinting.ImageSizeMode.AutoSize;

@@ -38,6 +38,8 @@ namespace Tests
                 Assert.Equal(new[] { "Session: AGT_MEASUREMENT_TYPE_NONE", "Session: AGT_MEASUREMENT_TYPE_ALL" }, h.TabTitles);
                 Assert.Equal(1, h.Tabs.SelectedTabPageIndex);
                 Assert.Equal(30, h.Rows().Length);
+                h.NewView();
+                Assert.Equal(2, h.Tabs.SelectedTabPageIndex);
             }
         }
 
@@ -126,9 +128,6 @@ namespace Tests
                 h.Hsw.OpenFastFindDataSetFile(file);
                 Harness.Pump();
                 h.NewView("saved");
-                // The platform's third view sends the user back to the first tab.
-                Assert.Equal(0, h.Tabs.SelectedTabPageIndex);
-                h.Tabs.SelectedTabPageIndex = 2;
                 Assert.Equal("saved: AGT_MEASUREMENT_TYPE_ALL", h.Tabs.SelectedTabPage.Text);
                 Assert.Equal(session, h.Rows());
             }

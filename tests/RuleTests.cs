@@ -2,10 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Threading;
 using System.Windows.Forms;
 using Agilent.N2X.Common;
 using Agilent.N2X.ManagedInterop;
@@ -277,6 +279,8 @@ namespace Tests
         public void HostEventSink_DropsCallsUntilTheMainControlIsSet_ThenPostsThemToItsThread()
         {
             MeasurementAnalysisModel model = Join(new AgtHsw(null, Path.GetTempPath(), Path.GetTempPath()));
+            // The pane exists, without a handle, before the sink gets a control, as in the host.
+            model.CreateControl("MainControl");
             HostEventSink sink = new HostEventSink(model);
             List<string> done = new List<string>();
             model.DataRetrievalComplete += (sender, args) => done.Add(args.Status + " " + args.Description);
@@ -347,7 +351,7 @@ namespace Tests
         }
 
         [Fact]
-        public void GridContextMenu_FiltersOnCellValue_QuotesDoubled_NoItemsWithoutValue()
+        public void GridContextMenu_FiltersOnCellValue_QuotesDoubled_NumbersAndDatesInAnyCulture_NoItemsWithoutValue()
         {
             using (Harness h = new Harness())
             {
@@ -355,9 +359,11 @@ namespace Tests
                 DataTable table = data.Tables.Add("Stream");
                 table.Columns.Add("Port", typeof(string));
                 table.Columns.Add("Stream", typeof(int));
-                table.Rows.Add("O'Neil", 1);
-                table.Rows.Add("A", 2);
-                table.Rows.Add("B", 3);
+                table.Columns.Add("Latency", typeof(double));
+                table.Columns.Add("Started", typeof(DateTime));
+                table.Rows.Add("O'Neil", 1, 1.5, new DateTime(2026, 12, 1));
+                table.Rows.Add("A", 2, DBNull.Value, new DateTime(2026, 12, 2));
+                table.Rows.Add("B", 3, 2.25, new DateTime(2026, 12, 3));
                 string file = Path.Combine(h.Folder, "quotes.set");
                 data.WriteXml(file, XmlWriteMode.WriteSchema);
                 h.Hsw.OpenFastFindDataSetFile(file);
@@ -379,6 +385,24 @@ namespace Tests
                 Click(menu.Items[0]);
                 Assert.Equal(3, h.Rows().Length);
                 Assert.Empty(new GridContextMenu(view, view.Columns["Stream"], 3).Items);
+                Assert.Empty(new GridContextMenu(view, view.Columns["Latency"], 1).Items);
+
+                // A decimal comma culture does not reach the criteria; a date is a date literal.
+                CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                try
+                {
+                    menu = new GridContextMenu(view, view.Columns["Latency"], 2);
+                    Assert.Equal("Latency = 2.25", menu.Items[1].Caption);
+                    Click(menu.Items[1]);
+                    Assert.Equal(new[] { "B" }, h.Column("Port"));
+                    Click(new GridContextMenu(view, view.Columns["Started"], 0).Items[2]);
+                    Assert.Equal(new[] { "O'Neil", "A" }, h.Column("Port"));
+                }
+                finally
+                {
+                    Thread.CurrentThread.CurrentCulture = culture;
+                }
                 Assert.Empty(h.Messages);
             }
         }

@@ -62,7 +62,25 @@ namespace DevExpress.Data.Filtering
         public override string ToString() { return m_text; }
     }
 
-    public class OperandValue { }
+    /// <summary>A value as criteria text: strings in single quotes (quotes doubled), dates between #, numbers invariant and round-trip.</summary>
+    public class OperandValue : CriteriaOperator
+    {
+        public OperandValue(object value) : base(Literal(value)) { }
+
+        private static string Literal(object value)
+        {
+            string text = value as string;
+            if (text != null)
+                return "'" + text.Replace("'", "''") + "'";
+            if (value is DateTime)
+                return "#" + ((DateTime)value).ToString("yyyy-MM-dd HH:mm:ss.FFFFFFF", CultureInfo.InvariantCulture) + "#";
+            if (value is double)
+                return ((double)value).ToString("R", CultureInfo.InvariantCulture);
+            if (value is float)
+                return ((float)value).ToString("R", CultureInfo.InvariantCulture);
+            return Convert.ToString(value, CultureInfo.InvariantCulture);
+        }
+    }
 }
 
 namespace DevExpress.Utils

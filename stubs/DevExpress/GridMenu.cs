@@ -4,9 +4,9 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Drawing;
-using System.Globalization;
 using System.Windows.Forms;
 using DevExpress.Data;
+using DevExpress.Data.Filtering;
 using DevExpress.Utils.Menu;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
@@ -183,20 +183,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             else if (FilterCustom.Equals(value))
                 ShowFilterEditor(column);
             else
-                ActiveFilterString = "[" + column.FieldName + "] = " + FilterLiteral(value);
-        }
-
-        /// <summary>A value as criteria text: strings in single quotes (quotes doubled), numbers invariant and round-trip.</summary>
-        private static string FilterLiteral(object value)
-        {
-            string text = value as string;
-            if (text != null)
-                return "'" + text.Replace("'", "''") + "'";
-            if (value is double)
-                return ((double)value).ToString("R", CultureInfo.InvariantCulture);
-            if (value is float)
-                return ((float)value).ToString("R", CultureInfo.InvariantCulture);
-            return Convert.ToString(value, CultureInfo.InvariantCulture);
+                ActiveFilterString = "[" + column.FieldName + "] = " + new OperandValue(value);
         }
 
         private class FilterPopupItem
