@@ -17,7 +17,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
         /// <summary>
         /// When true, new data will be automatically retrieved after each new measurement.
         /// </summary>
-        public bool AutoRetriieveEnabled
+        public bool AutoRetrieveEnabled
         {
             get { return m_AutoRetrieveEnabled; }
             set

@@ -54,7 +54,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
         {
             this.m_LabelMeasurementType = new DevExpress.XtraEditors.LabelControl();
             this.m_ComboBoxMeasurementType = new DevExpress.XtraEditors.ComboBoxEdit();
-            this.m_LabellMeasurementSet = new DevExpress.XtraEditors.LabelControl();
+            this.m_LabelMeasurementSet = new DevExpress.XtraEditors.LabelControl();
             this.m_ComboBoxMeasurementSet = new DevExpress.XtraEditors.ComboBoxEdit();
             this.m_ButtonOpen = new DevExpress.XtraEditors.SimpleButton();
             this.m_ButtonOK = new DevExpress.XtraEditors.SimpleButton();
@@ -84,13 +84,13 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
             this.m_ComboBoxMeasurementType.Size = new System.Drawing.Size(229, 20);
             this.m_ComboBoxMeasurementType.TabIndex = 11;
             // 
-            // m_LabellMeasurementSet
+            // m_LabelMeasurementSet
             // 
-            this.m_LabellMeasurementSet.Location = new System.Drawing.Point(15, 20);
-            this.m_LabellMeasurementSet.Name = "m_LabellMeasurementSet";
-            this.m_LabellMeasurementSet.Size = new System.Drawing.Size(46, 13);
-            this.m_LabellMeasurementSet.TabIndex = 10;
-            this.m_LabellMeasurementSet.Text = "Data Set:";
+            this.m_LabelMeasurementSet.Location = new System.Drawing.Point(15, 20);
+            this.m_LabelMeasurementSet.Name = "m_LabelMeasurementSet";
+            this.m_LabelMeasurementSet.Size = new System.Drawing.Size(46, 13);
+            this.m_LabelMeasurementSet.TabIndex = 10;
+            this.m_LabelMeasurementSet.Text = "Data Set:";
             // 
             // m_ComboBoxMeasurementSet
             // 
@@ -157,7 +157,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
             this.Controls.Add(this.m_ButtonOpen);
             this.Controls.Add(this.m_LabelMeasurementType);
             this.Controls.Add(this.m_ComboBoxMeasurementType);
-            this.Controls.Add(this.m_LabellMeasurementSet);
+            this.Controls.Add(this.m_LabelMeasurementSet);
             this.Controls.Add(this.m_ComboBoxMeasurementSet);
             this.Name = "FilterQueryPropertiesDialog";
             this.ShowIcon = false;
@@ -293,7 +293,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
 
         private DevExpress.XtraEditors.LabelControl m_LabelMeasurementType;
         private DevExpress.XtraEditors.ComboBoxEdit m_ComboBoxMeasurementType;
-        private DevExpress.XtraEditors.LabelControl m_LabellMeasurementSet;
+        private DevExpress.XtraEditors.LabelControl m_LabelMeasurementSet;
         private DevExpress.XtraEditors.ComboBoxEdit m_ComboBoxMeasurementSet;
         private DevExpress.XtraEditors.SimpleButton m_ButtonOpen;
         private DevExpress.XtraEditors.SimpleButton m_ButtonOK;

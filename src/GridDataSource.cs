@@ -93,10 +93,10 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
                 int count = m_DataSourceCache.GetNumberOfRows();
                 // Asks for the middle row. With 0 rows this is index 0; if that block is empty the
                 // key is -1 and the index lookup is skipped.
-                long key1 = m_DataSourceCache.GetRowKey(count / 2);
-                if (key1 != -1)
+                long key = m_DataSourceCache.GetRowKey(count / 2);
+                if (key != -1)
                 {
-                    int dataindex = m_DataSourceCache.GetRowIndexByKey(key1);
+                    int dataindex = m_DataSourceCache.GetRowIndexByKey(key);
                 }
                 DateTime t1 = DateTime.Now;
                 PassToHsw = true;
@@ -158,13 +158,13 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
                 // m_TableInfo == null if something went wrong with column names
                 if (m_TableInfo != null)
                 {
-                    List<PropertyDescriptor> temp = new List<PropertyDescriptor>();
+                    List<PropertyDescriptor> propertyDescriptors = new List<PropertyDescriptor>();
                     foreach (ColumnInfo ci in m_TableInfo.Columns)
                     {
-                        temp.Add(new DataRowPropertyDescriptor(ci));
+                        propertyDescriptors.Add(new DataRowPropertyDescriptor(ci));
                     }
 
-                    m_PropertyDescriptorCollection = new PropertyDescriptorCollection(temp.ToArray());
+                    m_PropertyDescriptorCollection = new PropertyDescriptorCollection(propertyDescriptors.ToArray());
                 }
                 // Raised even when the schema could not be read, so listeners see the now-empty
                 // column set.
@@ -505,10 +505,10 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
                 try
                 {
                     string filterString = m_Model.AgtFilterQuery.GetFilter(m_FilterQuery.Handle);
-                    OperandValue[] rw;
+                    OperandValue[] operandValues;
                     // Parses the engine's filter text back into a criteria for the grid. Parse
                     // errors are reported, and null is returned.
-                    CriteriaOperator filterExpression = CriteriaOperator.Parse(filterString, out rw);
+                    CriteriaOperator filterExpression = CriteriaOperator.Parse(filterString, out operandValues);
                     return filterExpression;
                 }
                 catch (Exception e)
@@ -593,12 +593,12 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
             [Instrumentation]
             private int cacheMissDataTable;
 
-            public GridDataCache(MeasurementAnalysisModel measurementAnalysisModel, int measurementAnalysisHandle)
+            public GridDataCache(MeasurementAnalysisModel measurementAnalysisModel, int filterQueryHandle)
             {
                 lock (m_Lock)
                 {
                     m_MeasurementAnalysisModel = measurementAnalysisModel;
-                    m_FilterQueryHandle = measurementAnalysisHandle;
+                    m_FilterQueryHandle = filterQueryHandle;
                 }
             }
 
@@ -650,15 +650,15 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
                 {
                     // Keys are fetched in blocks of m_DataTableSize. Example: key 450 gives block
                     // 2, offset 50, so keys 400..599 are requested once and cached under 2.
-                    long dataSkey = key / m_DataTableSize;
-                    long dataIndex = key % m_DataTableSize;
+                    long blockNumber = key / m_DataTableSize;
+                    long blockOffset = key % m_DataTableSize;
 
                     // Replace entire block of 200
                     int[] data;
-                    if (!m_KeyIndexCache.TryGetValue(dataSkey, out data))
+                    if (!m_KeyIndexCache.TryGetValue(blockNumber, out data))
                     {
-                        data = m_MeasurementAnalysisModel.AgtIntMeasurementAnalysisSystem.GetRowIndicesByKey(m_FilterQueryHandle, dataSkey * m_DataTableSize, m_DataTableSize);
-                        m_KeyIndexCache.Add(dataSkey, data);
+                        data = m_MeasurementAnalysisModel.AgtIntMeasurementAnalysisSystem.GetRowIndicesByKey(m_FilterQueryHandle, blockNumber * m_DataTableSize, m_DataTableSize);
+                        m_KeyIndexCache.Add(blockNumber, data);
 
                         cacheMissGetRowIndexByKey++;
                     }
@@ -669,9 +669,9 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
 
                     // The last block can be shorter than 200, and an offset past its end returns
                     // -1.
-                    if (dataIndex < data.Length)
+                    if (blockOffset < data.Length)
                     {
-                        int index = data[dataIndex];
+                        int index = data[blockOffset];
                         return index;
                     }
                 }
@@ -684,14 +684,14 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
                 {
                     // Same blocking by row index. Example: index 1234 gives block 6, offset 34,
                     // covering rows 1200..1399.
-                    int dataSindex = index / m_DataTableSize;
-                    int dataIndex = index % m_DataTableSize;
+                    int blockNumber = index / m_DataTableSize;
+                    int blockOffset = index % m_DataTableSize;
 
                     long[] data;
-                    if (!m_IndexKeyCache.TryGetValue(dataSindex, out data))
+                    if (!m_IndexKeyCache.TryGetValue(blockNumber, out data))
                     {
-                        data = m_MeasurementAnalysisModel.AgtIntMeasurementAnalysisSystem.GetRowKeys(m_FilterQueryHandle, dataSindex * m_DataTableSize, m_DataTableSize);
-                        m_IndexKeyCache.Add(dataSindex, data);
+                        data = m_MeasurementAnalysisModel.AgtIntMeasurementAnalysisSystem.GetRowKeys(m_FilterQueryHandle, blockNumber * m_DataTableSize, m_DataTableSize);
+                        m_IndexKeyCache.Add(blockNumber, data);
 
                         cacheMissGetRowKey++;
                     }
@@ -701,9 +701,9 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
                     }
 
                     // Past the end of a short or empty block, -1 is returned instead of a key.
-                    if (dataIndex < data.Length)
+                    if (blockOffset < data.Length)
                     {
-                        long key = data[dataIndex];
+                        long key = data[blockOffset];
                         return key;
                     }
                 }
@@ -714,18 +714,18 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
             {
                 lock (m_Lock)
                 {
-                    int dataSindex = index / m_DataTableSize;
-                    int dataIndex = index % m_DataTableSize;
+                    int blockNumber = index / m_DataTableSize;
+                    int blockOffset = index % m_DataTableSize;
 
                     DataTable dt;
-                    if (!m_DataTableCache.TryGetValue(dataSindex, out dt))
+                    if (!m_DataTableCache.TryGetValue(blockNumber, out dt))
                     {
                         // Each block of up to 200 rows arrives as one DataTable. The grid receives
                         // its DataRow objects, which DataRowPropertyDescriptor reads.
                         dt = MarshallingHelper.UnMarshal<DataTable>(
-                            m_MeasurementAnalysisModel.AgtIntMeasurementAnalysisSystem.GetRows(m_FilterQueryHandle, dataSindex * m_DataTableSize, m_DataTableSize)
+                            m_MeasurementAnalysisModel.AgtIntMeasurementAnalysisSystem.GetRows(m_FilterQueryHandle, blockNumber * m_DataTableSize, m_DataTableSize)
                             );
-                        m_DataTableCache.Add(dataSindex, dt);
+                        m_DataTableCache.Add(blockNumber, dt);
 
                         cacheMissDataTable++;
                     }
@@ -735,9 +735,9 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
                     }
 
                     // Past the end of the fetched block, null is returned instead of a row.
-                    if (dataIndex < dt.Rows.Count)
+                    if (blockOffset < dt.Rows.Count)
                     {
-                        object row = dt.Rows[dataIndex];
+                        object row = dt.Rows[blockOffset];
                         return row;
                     }
                 }

@@ -21,12 +21,12 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
         /// <summary>
         /// Until this is called, every notification is dropped silently, not queued for later.
         /// </summary>
-        public void setMainControl(Control mainConrtol)
+        public void setMainControl(Control mainControl)
         {
-            m_MainControl = mainConrtol;
+            m_MainControl = mainControl;
         }
 
-        #region IMeasurementAnalysisSystemEvents Members
+        #region IIntMeasurementAnalysisSystemEvents Members
 
         public void MeasurementSetListChanged()
         {

@@ -17,7 +17,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
         /// Acts as a logical clock: every add and every read takes the next value, so a larger
         /// timestamp means more recent use.
         /// </summary>
-        ulong m_CacheHitCount;
+        ulong m_Clock;
 
 
         public LimitedDepthCache() : this(50)
@@ -57,7 +57,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
 
             // add new item
             m_Dictionary.Add(key, 
-                new CacheItem<TValue>(value, m_CacheHitCount++));
+                new CacheItem<TValue>(value, m_Clock++));
         }
 
         /// <summary>
@@ -70,7 +70,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
                 CacheItem<TValue> value = m_Dictionary[key];
 
                 // update timestamp
-                value.Timestamp = m_CacheHitCount++;
+                value.Timestamp = m_Clock++;
 
                 return value.Value;
             }
@@ -88,7 +88,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
                 value = retrievedValue.Value;
 
                 // update timestamp
-                retrievedValue.Timestamp = m_CacheHitCount++;
+                retrievedValue.Timestamp = m_Clock++;
                 
                 return true;
             }

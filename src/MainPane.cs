@@ -289,11 +289,11 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
 		public void ShowRetrieveDataProperties()
 		{
 			DataRetrievalPropertiesDialog dataRetrievalPropertiesDialog = new DataRetrievalPropertiesDialog(m_Model.HelpDirectory);
-			dataRetrievalPropertiesDialog.AutoRetrieveEnabled = m_Model.DataRetrievalParameters.AutoRetriieveEnabled;
+			dataRetrievalPropertiesDialog.AutoRetrieveEnabled = m_Model.DataRetrievalParameters.AutoRetrieveEnabled;
 			dataRetrievalPropertiesDialog.StartPosition = FormStartPosition.CenterParent;
 			if (DialogResult.OK == dataRetrievalPropertiesDialog.ShowDialog())
 			{
-				m_Model.DataRetrievalParameters.AutoRetriieveEnabled = dataRetrievalPropertiesDialog.AutoRetrieveEnabled;
+				m_Model.DataRetrievalParameters.AutoRetrieveEnabled = dataRetrievalPropertiesDialog.AutoRetrieveEnabled;
 			}
 			dataRetrievalPropertiesDialog.Dispose();
 		}
@@ -379,7 +379,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
 			string caption = status;
 			// When auto-retrieve is on, every status message gets this prefix, so even an empty
 			// status still shows that it is on.
-			if (m_Model.DataRetrievalParameters.AutoRetriieveEnabled)
+			if (m_Model.DataRetrievalParameters.AutoRetrieveEnabled)
 			{
 				caption = "Auto-retrieve enabled. " + status;
 			}

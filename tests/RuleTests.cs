@@ -254,25 +254,25 @@ namespace Tests
             MeasurementAnalysisModel model = Join(hsw);
             int changes = 0;
             model.DataRetrievalParameters.AutoRetrieveChangedEvent += delegate { changes++; };
-            model.DataRetrievalParameters.AutoRetriieveEnabled = true;
+            model.DataRetrievalParameters.AutoRetrieveEnabled = true;
             Assert.Equal(1, hsw.IsAutoRetrieveDataEnabled());
-            Assert.False(model.DataRetrievalParameters.AutoRetriieveEnabled);
+            Assert.False(model.DataRetrievalParameters.AutoRetrieveEnabled);
             Assert.Equal(0, changes);
             model.DataRetrievalParametersChanged();
-            Assert.True(model.DataRetrievalParameters.AutoRetriieveEnabled);
+            Assert.True(model.DataRetrievalParameters.AutoRetrieveEnabled);
             Assert.Equal(1, changes);
 
             AgtHsw demoHsw = new AgtHsw(null, Path.GetTempPath(), Path.GetTempPath());
             MeasurementAnalysisModel demo = Join(demoHsw, true);
             changes = 0;
             demo.DataRetrievalParameters.AutoRetrieveChangedEvent += delegate { changes++; };
-            demo.DataRetrievalParameters.AutoRetriieveEnabled = true;
-            Assert.True(demo.DataRetrievalParameters.AutoRetriieveEnabled);
+            demo.DataRetrievalParameters.AutoRetrieveEnabled = true;
+            Assert.True(demo.DataRetrievalParameters.AutoRetrieveEnabled);
             Assert.Equal(1, changes);
             demoHsw.EnableAutoRetrieveData();
-            demo.DataRetrievalParameters.AutoRetriieveEnabled = false;
+            demo.DataRetrievalParameters.AutoRetrieveEnabled = false;
             demo.DataRetrievalParametersChanged();
-            Assert.False(demo.DataRetrievalParameters.AutoRetriieveEnabled);
+            Assert.False(demo.DataRetrievalParameters.AutoRetrieveEnabled);
         }
 
         [Fact]
