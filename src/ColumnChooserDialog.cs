@@ -202,9 +202,9 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
 
                 // If node checked, do so for the collection object as well.
                 if (m_childrenNodes[i].Checked)
-                    (m_childNodeCollection.ColumnByFieldName(fieldName) as DevExpress.XtraGrid.Columns.GridColumn).Visible = true;
+                    m_childNodeCollection.ColumnByFieldName(fieldName).Visible = true;
                 else
-                    (m_childNodeCollection.ColumnByFieldName(fieldName) as DevExpress.XtraGrid.Columns.GridColumn).Visible = false;
+                    m_childNodeCollection.ColumnByFieldName(fieldName).Visible = false;
             }
         }
         #endregion

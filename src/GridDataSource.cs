@@ -89,16 +89,14 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
             try
             {
                 m_Model.ShowPleaseWaitDialog(true);
-                DateTime t0 = DateTime.Now;
                 int count = m_DataSourceCache.GetNumberOfRows();
                 // Asks for the middle row. With 0 rows this is index 0; if that block is empty the
                 // key is -1 and the index lookup is skipped.
                 long key = m_DataSourceCache.GetRowKey(count / 2);
                 if (key != -1)
                 {
-                    int dataindex = m_DataSourceCache.GetRowIndexByKey(key);
+                    m_DataSourceCache.GetRowIndexByKey(key);
                 }
-                DateTime t1 = DateTime.Now;
                 PassToHsw = true;
                 RefreshAsyncEvent(this, new EventArgs());
             }
@@ -393,15 +391,13 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
         {
             get
             {
-                int size;
                 // Reports 0 rows while suspended or after an error, which makes the grid show an
                 // empty list.
                 if (PassToHsw)
                 {
                     try
                     {
-                        size = m_DataSourceCache.GetNumberOfRows();
-                        return size;
+                        return m_DataSourceCache.GetNumberOfRows();
                     }
                    catch (Exception e) { m_Model.ShowErrorMessage(e); return 0; }
                 }   
@@ -508,8 +504,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
                     OperandValue[] operandValues;
                     // Parses the engine's filter text back into a criteria for the grid. Parse
                     // errors are reported, and null is returned.
-                    CriteriaOperator filterExpression = CriteriaOperator.Parse(filterString, out operandValues);
-                    return filterExpression;
+                    return CriteriaOperator.Parse(filterString, out operandValues);
                 }
                 catch (Exception e)
                 {
@@ -671,8 +666,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
                     // -1.
                     if (blockOffset < data.Length)
                     {
-                        int index = data[blockOffset];
-                        return index;
+                        return data[blockOffset];
                     }
                 }
                 return -1;
@@ -703,8 +697,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
                     // Past the end of a short or empty block, -1 is returned instead of a key.
                     if (blockOffset < data.Length)
                     {
-                        long key = data[blockOffset];
-                        return key;
+                        return data[blockOffset];
                     }
                 }
                 return -1;
@@ -737,8 +730,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
                     // Past the end of the fetched block, null is returned instead of a row.
                     if (blockOffset < dt.Rows.Count)
                     {
-                        object row = dt.Rows[blockOffset];
-                        return row;
+                        return dt.Rows[blockOffset];
                     }
                 }
                 return null;

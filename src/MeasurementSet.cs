@@ -57,7 +57,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
                 {
                    // Only the exact string "True" marks a session set; any other value, including
                    // "true", reads as false.
-                   this.m_MeasurementSetProperties.IsSessionMeasurementSet = propertyValues[2]=="True"?true:false;
+                   this.m_MeasurementSetProperties.IsSessionMeasurementSet = propertyValues[2] == "True";
                 }
             }
             catch (Exception e)

@@ -724,14 +724,9 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
                 
                 m_Model.ShowPleaseWaitDialog(true);
 
-                DateTime t0 = DateTime.Now;
-
                 // Save as CSV
                 if (filename.EndsWith(".csv"))
                     m_Model.ExportFilterQuery(m_FilterQuery, AGT_EXPORT_FORMAT.AGT_EXPORT_FORMAT_CSV, filename);
-
-                DateTime t1 = DateTime.Now;
-                TimeSpan elapsed = t1 - t0;
             }
             catch (Exception exc)
             {
