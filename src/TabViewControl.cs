@@ -561,9 +561,9 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
                 "Last restored config file " + cfg + ".\n\n" +
                 "Test Info:\n" +
                 "Test started on " + testStart + " with elapsed time of " + elapsedTime + " secs.\n" + numPorts + " ports selected.";
-            // yPos is both the page header height and the header row height, so the column
-            // captions fill the band exactly.
-            int yPos = 23;
+            // rowHeight is the height of the page header and of every header and data row, so the
+            // column captions fill the band exactly.
+            int rowHeight = 23;
             int width = 651;
             DevExpress.XtraReports.UI.XtraReport report= new DevExpress.XtraReports.UI.XtraReport();
             GridDataSource dataSource = m_FilterQuery.GridDataSource;
@@ -607,13 +607,13 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
 
             DevExpress.XtraReports.UI.PageHeaderBand tableHeader = new DevExpress.XtraReports.UI.PageHeaderBand();
             // The page header repeats on every page and is as tall as one header row, 23 units.
-            tableHeader.Height = yPos; // height scrolling band header. Value is empirical.
+            tableHeader.Height = rowHeight; // height scrolling band header. Value is empirical.
             tableHeader.BackColor = System.Drawing.Color.Beige;
             tableHeader.ParentStyleUsing.UseBackColor = false;
 
             DevExpress.XtraReports.UI.XRTable headerTable = new DevExpress.XtraReports.UI.XRTable();
             headerTable.Dock = DevExpress.XtraReports.UI.XRDockStyle.Bottom;
-            headerTable.Size = new System.Drawing.Size(width, yPos);
+            headerTable.Size = new System.Drawing.Size(width, rowHeight);
             tableHeader.Controls.Add(headerTable);
             
             // Setup header rows so that it uses the same visual style as the TabViewControl display
@@ -630,17 +630,17 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
             headerRow.ParentStyleUsing.UseBorders = false;
             headerRow.ParentStyleUsing.UseFont = false;
             headerRow.ParentStyleUsing.UseForeColor = false;
-            headerRow.Size = new System.Drawing.Size(width, yPos);
+            headerRow.Size = new System.Drawing.Size(width, rowHeight);
 
             // Setup grid row so that it uses the same visual style as the TabViewControl display
             // This band must come after the PageHeaderBand that we generated above since it only displays when scrolling
 
             DevExpress.XtraReports.UI.DetailBand detailDS = new DevExpress.XtraReports.UI.DetailBand();
-            detailDS.Height = 23;
+            detailDS.Height = rowHeight;
             DevExpress.XtraReports.UI.XRTable tableDS = new DevExpress.XtraReports.UI.XRTable();
             tableDS.Dock = DevExpress.XtraReports.UI.XRDockStyle.Fill;
             tableDS.Location = new System.Drawing.Point(0, 224);
-            tableDS.Size = new System.Drawing.Size(width, 23);
+            tableDS.Size = new System.Drawing.Size(width, rowHeight);
             detailDS.Controls.Add(tableDS);
 
             DevExpress.XtraReports.UI.XRTableRow dataRow = new DevExpress.XtraReports.UI.XRTableRow();
@@ -653,7 +653,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
             dataRow.ParentStyleUsing.UseBorders = false;
             dataRow.ParentStyleUsing.UseBorderWidth = false;
             dataRow.ParentStyleUsing.UseFont = false;
-            dataRow.Size = new System.Drawing.Size(width, 23);
+            dataRow.Size = new System.Drawing.Size(width, rowHeight);
 
             // Generate table cells (one for the column header caption, one for the column data) for each column currently being displayed in TabViewControl
 
@@ -667,7 +667,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
                     DevExpress.XtraReports.UI.XRTableCell headerCell = new DevExpress.XtraReports.UI.XRTableCell();
                     headerCell.Location = new System.Drawing.Point(xPos, 0);
                     headerCell.Padding = new DevExpress.XtraPrinting.PaddingInfo(2, 2, 0, 0, 100F);
-                    headerCell.Size = new System.Drawing.Size(80, 23);
+                    headerCell.Size = new System.Drawing.Size(80, rowHeight);
                     headerCell.Text = col.Caption;
                     headerCell.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleCenter;
                     headerRow.Cells.Add(headerCell);
@@ -680,7 +680,7 @@ namespace Agilent.N2X.MeasurementAnalysis.UI
                     dataCell.DataBindings.Add("Text", dataSource, col.FieldName);
                     dataCell.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 6, 0, 0);
                     dataCell.Location = new System.Drawing.Point(xPos, 0);
-                    dataCell.Size = new System.Drawing.Size(80, 23);
+                    dataCell.Size = new System.Drawing.Size(80, rowHeight);
                     dataCell.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
                     dataRow.Cells.Add(dataCell);
 
