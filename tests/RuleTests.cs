@@ -27,7 +27,7 @@ using EngineSortItem = Agilent.N2X.MeasurementAnalysis.SortItem;
 
 namespace Tests
 {
-    /// <summary>The rules, branches and error paths the jobs rest on.</summary>
+    /// <summary>The rules, branches and error paths that the pane's features rest on.</summary>
     public class RuleTests
     {
         [Fact]

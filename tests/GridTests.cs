@@ -6,8 +6,8 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The jobs of the grid of a view (design.md section 3), through the plug-in as the host joins it.</summary>
-    public class GridJobTests
+    /// <summary>What the user does on the grid of a view, through the plug-in as the host joins it.</summary>
+    public class GridTests
     {
         static int ColumnIndex(Harness h, string header)
         {

@@ -10,8 +10,8 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>One test a job (design.md section 3), through the plug-in as the host joins it.</summary>
-    public class JobTests
+    /// <summary>What the user does on the pane, one test each, through the plug-in as the host joins it.</summary>
+    public class PaneTests
     {
         [Fact]
         public void Start_ShowsToolbarTabAndStatusBar_HandleDestroyedUnsubscribes()
